@@ -1,7 +1,3 @@
-using StateMachines.Editor.Application;
-using StateMachines.Editor.Login;
-using StateMachines.Editor.Main;
-using StateMachines.Main;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine;

@@ -9,6 +9,10 @@ public enum GameModel
     /// </summary>
     Relax,
     /// <summary>
+    /// 经典模式（即休闲模式）
+    /// </summary>
+    Classic = Relax,
+    /// <summary>
     /// 挑战模式
     /// </summary>
     Challenge,

@@ -72,6 +72,19 @@ public class SDKTool : MonoBehaviour
             return zyTools;
         }
     }
+    [SerializeField]
+    ZYRateGate pelmeVel;
+    public ZYRateGate PelmeVel
+    {
+        get
+        {
+            if (pelmeVel == null)
+            {
+                pelmeVel = GetComponent<ZYRateGate>();
+            }
+            return pelmeVel;
+        }
+    }
 
     /// <summary>
     /// 指盟平台的key值

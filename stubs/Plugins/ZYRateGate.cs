@@ -1,0 +1,11 @@
+// Stand-in for the ZY SDK's rating gate, the component SDKTool.PelmeVel returns: rating can be
+// asked for while the device is online.
+using UnityEngine;
+
+public class ZYRateGate : MonoBehaviour
+{
+    public bool IsCanRate()
+    {
+        return Application.internetReachability != NetworkReachability.NotReachable;
+    }
+}
