@@ -299,6 +299,7 @@ class GridManager : MonoBehaviour
     /// </summary>
     public void GoUpdateScore(int score) 
     {
+        scoreText = score;
         if (onUpdateScore != null)
         { 
             onUpdateScore(score);

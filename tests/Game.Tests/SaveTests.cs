@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Linq;
+
+namespace Game.Tests
+{
+    /// <summary>Issue 3: save a classic game and continue it later.</summary>
+    public class SaveTests
+    {
+        static string Prefs(Session s) { return File.ReadAllText(Path.Combine(s.Data, "PlayerPrefs.json")); }
+
+        static string Next(string screen) { return screen.Split('\n').First(l => l.Contains("next:")).Trim(); }
+
+        [Fact]
+        public void SavedGameContinuesInALaterRun()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N"));
+            string[] board;
+            string next;
+            using (var first = new Session(seed: 3, data: data) { Keep = true })
+            {
+                first.Do("click Canvas/UI_Lobby/BG/ClassicBtn", "click Canvas/UI_GameDifficulty/BG/IntermediateBtn");
+                board = first.Board();
+                next = Next(first.Screen);
+                first.Do("key Escape", "click Canvas/UI_Pause/BG/SaveBtn");
+                Assert.Contains("[UI_Lobby]", first.Screen);
+                Assert.DoesNotContain("[UI_Game]", first.Screen);
+                first.Do("quit");
+            }
+            using var second = new Session(seed: 4, data: data);
+            second.Do("click Canvas/UI_Lobby/BG/ClassicBtn", "click Canvas/UI_GameDifficulty/BG/PrimaryBtn");
+            Assert.Contains("[UI_LoadTips]", second.Screen);
+            second.Do("click Canvas/UI_LoadTips/BG/Root/SaveGame");
+            Assert.Equal(board, second.Board());
+            Assert.Equal(next, Next(second.Screen));
+            Assert.Contains("BG/ModelText: 经典模式  中级", second.Screen);
+            Assert.Contains("BG/Score: 0", second.Screen);
+            // Play goes on: a ball steps to an empty neighbour.
+            int y = Array.FindIndex(board, r => r.Substring(0, 8).Zip(r.Substring(1), (a, b) => a != '.' && b == '.').Contains(true));
+            int x = Enumerable.Range(0, 8).First(i => board[y][i] != '.' && board[y][i + 1] == '.');
+            second.Do("cell " + x + " " + y, "cell " + (x + 1) + " " + y);
+            Assert.Equal(board[y][x], second.Board()[y][x + 1]);
+        }
+
+        [Fact]
+        public void NewGameDropsTheSave()
+        {
+            using var s = Session.Continue(new[] { "0........", ".........", ".........", ".........", ".........", ".........", ".........", ".........", "........." }, "123", 2);
+            // Continue chose 继续; start over from the lobby with the pause button and 新游戏.
+            s.Do("click Canvas/UI_Game/BG/PauseBtn", "click Canvas/UI_Pause/BG/SaveBtn",
+                "click Canvas/UI_Lobby/BG/ClassicBtn", "click Canvas/UI_GameDifficulty/BG/PrimaryBtn",
+                "click Canvas/UI_LoadTips/BG/Root/NewGame");
+            Assert.Contains("BG/ModelText: 经典模式  初级", s.Screen);
+            Assert.Equal(3, s.Balls());
+            Assert.Contains("\"SaveMap\":\"\"", Prefs(s));
+        }
+
+        [Fact]
+        public void AContinuedGameScoresOnFromTheSavedScore()
+        {
+            var board = new[] { "0000.....", "....0....", ".........", ".........", ".........", ".........", ".........", ".........", "1........" };
+            using var s = Session.Continue(board, "234", 1, score: 30);
+            Assert.Contains("BG/Score: 30", s.Screen);
+            s.Do("cell 4 1", "cell 4 0");
+            Assert.Contains("BG/Score: 40", s.Screen);
+        }
+
+        [Fact]
+        public void AGameEndingOnTheResultScreenClearsTheSave()
+        {
+            var rows = Enumerable.Range(0, 9).Select(y => string.Concat(Enumerable.Range(0, 9).Select(x => (x >= 7 && y == 8) ? "." : ((x + 2 * y) % 7).ToString()))).ToArray();
+            using var s = Session.Continue(rows, "123", 1);
+            s.Do("cell 6 8", "cell 7 8");
+            Assert.Contains("[UI_GameOver]", s.Screen);
+            Assert.Contains("\"SaveMap\":\"\"", Prefs(s));
+        }
+    }
+}
