@@ -256,9 +256,8 @@ public class AndroidSDK : MonoBehaviour
     {
         if (pause)
         {
-            // (a - b).Minutes is only the minutes part of the span, from 0 to 59. A 90-minute
-            // session adds 30, not 90.
-            RunTime += (DateTime.Now - start).Minutes;
+            // Adds the whole minutes of this session: a 90-minute session adds 90.
+            RunTime += (int)(DateTime.Now - start).TotalMinutes;
             // Saves the countdown and the if_timing flag so the gift timer can pick up after a
             // pause.
             SetTiming(timing);
@@ -280,8 +279,8 @@ public class AndroidSDK : MonoBehaviour
     /// </summary>
     private void OnApplicationQuit()
     {
-        // Same rule as on pause: only the 0–59 minutes part of this session is added.
-        RunTime += (DateTime.Now - start).Minutes;
+        // Same rule as on pause: the whole minutes of this session are added.
+        RunTime += (int)(DateTime.Now - start).TotalMinutes;
         SetTiming(timing);
     }
 
@@ -668,8 +667,8 @@ public class AndroidSDK : MonoBehaviour
     /// <param name="time">Time.</param>
     int TDOA(DateTime starttime, DateTime endtime, _time time)
     {
-        // Returns one component of the absolute gap, not the total. For a gap of 1 h 25 min,
-        // minutes gives 25 and hours gives 1.
+        // Returns the absolute gap in whole units. For a gap of 1 h 25 min, minutes gives 85 and
+        // hours gives 1.
         DateTime k1 = starttime;
         DateTime k2 = endtime;
         TimeSpan ts1 = new TimeSpan(k1.Ticks);
@@ -679,19 +678,19 @@ public class AndroidSDK : MonoBehaviour
         {
             case AndroidSDK._time.days:
                 {
-                    return ts.Days;
+                    return (int)ts.TotalDays;
                 }
             case AndroidSDK._time.housrs:
                 {
-                    return ts.Hours;
+                    return (int)ts.TotalHours;
                 }
             case AndroidSDK._time.minutes:
                 {
-                    return ts.Minutes;
+                    return (int)ts.TotalMinutes;
                 }
             case _time.seconds:
                 {
-                    return ts.Seconds;
+                    return (int)ts.TotalSeconds;
                 }
         }
         // Reached only for a value outside the enum. CommentWhether treats -1 as "not due".
@@ -717,9 +716,8 @@ public class AndroidSDK : MonoBehaviour
             // for the daily count.
             int time = int.TryParse(TIME_INTERVAL, out num) ? num : 30;
             int count = int.TryParse(RateNumber, out num) ? num : 3;
-            // The prompt is due once the minutes part is at least the interval and fewer than
-            // count prompts have been shown. Because the minutes part wraps at 60, an interval
-            // above 59 never passes.
+            // The prompt is due once the minutes since the first start are at least the interval
+            // and fewer than count prompts have been shown.
             if (chatime != -1 && rateCountOnDay < count && chatime >= time)
             {
                 // This counter lives only in memory and starts at 0 on every launch, so the daily

@@ -16,6 +16,7 @@ public class ApplicationMain : MonoBehaviour
         stateMachine = new ApplicationStateMachine();
         // The Game Center callback only logs the sign-in result; nothing else here depends on it.
         GameCenterManager.Instance.SetGameCenterInitCallBack(GameCenterSign);
+        SDKTool.Instance.SetZYInfCallBack(GetData);
         // Copies the GameTime saved so far into LastGameTime once per launch.
         UpdateLastGameTime();
     }

@@ -37,6 +37,7 @@ public class GameCenterManager
 
     private void Init()
     {
+        Social.localUser.Authenticate(HandleAuthenticated);
     }
 
     public void SetGameCenterInitCallBack(GameCenterSign cb)
@@ -152,6 +153,10 @@ public class GameCenterManager
         if (!Social.localUser.authenticated)
         {
             uploadScoreCallback(false);
+        }
+        else
+        {
+            Social.ReportScore(Score, LeaderboardId, HandleScoreReported);
         }
     }
     // 处理分数提交响应

@@ -412,6 +412,9 @@ public class SDKTool : MonoBehaviour
     public static void ShowVideo(SDKGameEvent<bool> callback, SDKGameEvent VideoPuss)
     {
         Debug.LogWarning("显示视频广告");
+        Instance.onVideoADFinish = callback;
+        Instance.onVideoADFailed = VideoPuss;
+        Instance.ZyAd.ShowVideo(videoZoneName);
     }
 
     static void PauseGame(bool pause)
@@ -480,6 +483,8 @@ public class SDKTool : MonoBehaviour
         string reteOk,
         SDKGameEvent<bool> callback)
     {
+        Instance.onRateSuccess = callback;
+        Instance.ZyTools.RateWithTip(title, text, btnOk, btnCanel, reteOk);
     }
     #endregion
     #endregion

@@ -209,6 +209,7 @@ namespace Share
         {
             if (appId != null)
             {
+                Application.OpenURL("itms-apps://itunes.apple.com/app/id" + appId + "?action=write-review");
             }
         }
 

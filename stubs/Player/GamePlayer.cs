@@ -165,7 +165,7 @@ namespace Player
         {
             foreach (Transform child in t.children)
             {
-                if (!child.gameObject.activeInHierarchy || child.GetComponent<Grid>() != null || child.GetComponent<BallManager>() != null) continue;
+                if (!child.gameObject.activeInHierarchy || OffScreen(child) || child.GetComponent<Grid>() != null || child.GetComponent<BallManager>() != null) continue;
                 Button button = child.GetComponent<Button>();
                 if (button != null)
                 {
@@ -176,7 +176,14 @@ namespace Player
                         sb.AppendLine("  button " + PathOf(child) + (label != null && label.text != "" ? " (" + label.text + ")" : ""));
                     }
                     foreach (Transform inner in child.children)
-                        if (inner.name != "Text") Describe(screen, inner, sb);
+                    {
+                        if (inner.name == "Text" || !inner.gameObject.activeInHierarchy) continue;
+                        // Other texts on a button (a shop pack's price) are shown as texts.
+                        Text innerText = inner.GetComponent<Text>();
+                        if (innerText != null && innerText.text != "")
+                            sb.AppendLine("  " + RelativePath(screen, inner) + ": " + innerText.text.Replace("\n", " "));
+                        Describe(screen, inner, sb);
+                    }
                     continue;
                 }
                 Text text = child.GetComponent<Text>();
@@ -184,6 +191,12 @@ namespace Player
                     sb.AppendLine("  " + RelativePath(screen, child) + ": " + text.text.Replace("\n", " "));
                 Describe(screen, child, sb);
             }
+        }
+
+        /// <summary>Moved a whole screen away (a page flipped out), so not drawn.</summary>
+        static bool OffScreen(Transform t)
+        {
+            return Math.Abs(t.position.x) >= UnityEngine.Screen.width || Math.Abs(t.position.y) >= UnityEngine.Screen.height;
         }
 
         static string RelativePath(Transform screen, Transform t)

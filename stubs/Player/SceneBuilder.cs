@@ -85,7 +85,56 @@ namespace Player
 
         static void Checkpoints(Transform canvas)
         {
-            UIScreen<UI_GameCheckpoint>(canvas, "UI_GameCheckpoint");
+            Transform bg = UIScreen<UI_GameCheckpoint>(canvas, "UI_GameCheckpoint");
+            Label(bg, "Title", "关卡模式");
+            Transform page = Node(bg, "Page");
+            ((RectTransform)page).sizeDelta = new Vector2(800, 1200);
+            Transform page1 = Node(page, "Page1");
+            Transform page2 = Node(page, "Page2");
+            // The second page waits off screen, to the right, until a flip brings it in.
+            page2.localPosition = new Vector3(Screen.width, 0, 0);
+            foreach (Transform p in new[] { page1, page2 })
+            {
+                p.gameObject.AddComponent<GridLayoutGroup>();
+                for (int i = 0; i < GameDefine.checkpointCountByPage; i++)
+                    CheckpointItem(p, "Checkpoint" + i);
+            }
+            Transform spot = Node(bg, "PageSpot");
+            for (int i = 0; i < 2; i++)
+            {
+                Transform dot = Node(spot, "Spot" + i);
+                dot.gameObject.AddComponent<Image>().sprite = new Sprite("spot_dark");
+                Label(dot, "Light", "●").gameObject.SetActive(false);
+            }
+            Btn(bg, "PreviousBtn", "上一页");
+            Btn(bg, "NextBtn", "下一页");
+            Btn(bg, "GoBack", "返回");
+
+            var fit = page.gameObject.AddComponent<FitCheckpoint>();
+            fit.page = (RectTransform)page;
+            fit.page1 = page1;
+            fit.page2 = page2;
+            fit.PageSpot = spot;
+            var move = page.gameObject.AddComponent<MoveObject>();
+            move.page = new[] { page1, page2 };
+            move.tweenTime = 0.5f;
+            move.tweenEndingTime = 0.5f;
+            move.tweenEndingOffset = 0.1f;
+            Set(move, "index", 0);
+            // The page overshoots a little after a flip and settles back.
+            Set(move, "curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.3f, -0.5f), new Keyframe(1, 0)));
+        }
+
+        /// <summary>A level: its Unlock button, a Lock and a Star; UI_GameCheckpoint fills the number.</summary>
+        static void CheckpointItem(Transform page, string name)
+        {
+            Transform item = Node(page, name);
+            item.gameObject.AddComponent<Checkpoint>();
+            Btn(item, "Unlock", "");
+            Transform lockNode = Node(item, "Lock");
+            lockNode.gameObject.AddComponent<Image>().sprite = new Sprite("lock");
+            Label(lockNode, "Text", "");
+            Label(item, "Star", "★").gameObject.SetActive(false);
         }
 
         static void Game(Transform canvas)

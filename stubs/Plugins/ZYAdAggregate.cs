@@ -1,4 +1,5 @@
-// Stand-in for ZYAdAggregate, the ZY SDK's ad aggregator: every zone asked for is received at once.
+// Stand-in for ZYAdAggregate, the ZY SDK's ad aggregator: every zone asked for is received at once,
+// and a video shown plays through (display, then complete).
 using System;
 using UnityEngine;
 
@@ -50,6 +51,13 @@ public class ZYAdAggregate : MonoBehaviour
     public void HideBanner(string zone)
     {
         Debug.Log("ZYAdAggregate: banner " + zone + " hidden");
+    }
+
+    public void ShowVideo(string zone)
+    {
+        ZYAGAdPlatformConfig config = new ZYAGAdPlatformConfig { zoneName = zone, zoneType = ZYAGAdZoneType.Video };
+        kAdDisplayEvent?.Invoke(config);
+        kAdCompleteEvent?.Invoke(config);
     }
 
     void Load(string zone, ZYAGAdZoneType type)

@@ -28,19 +28,22 @@ namespace UnityEngine
 
         internal static void LoadScene(string name)
         {
-            foreach (var root in roots.ToArray()) Destroy(root);
+            var old = roots.ToArray();
             roots.Clear();
-            coroutines.Clear();
-            posted.Clear();
             loading = true;
             bool built;
             try { built = sceneBuilder != null && sceneBuilder(name); }
             finally { loading = false; }
             if (!built)
             {
+                // The current scene stays, as in Unity.
+                roots.AddRange(old);
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
+            foreach (var root in old) Destroy(root);
+            coroutines.Clear();
+            posted.Clear();
             foreach (var root in roots.ToArray())
                 if (root.activeInHierarchy) Activate(root);
         }

@@ -98,6 +98,7 @@ namespace StateMachines.Game
 
         void ShowRateOrInterstitial()
         {
+            IsCanRate();
         }
         void IsCanRate()
         {
