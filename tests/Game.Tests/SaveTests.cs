@@ -74,5 +74,22 @@ namespace Game.Tests
             Assert.Contains("[UI_GameOver]", s.Screen);
             Assert.Contains("\"SaveMap\":\"\"", Prefs(s));
         }
+
+        [Fact]
+        public void ALevelModeGameShowsEveryPropHighlightsNoLevelAndItsPauseSavesNothing()
+        {
+            using var s = new Session();
+            s.Do("click Canvas/UI_Lobby/BG/CheckpointBtn", "click Canvas/UI_GameCheckpoint/BG/Page/Page1/Checkpoint0/Unlock");
+            foreach (string prop in new[] { "BallProp", "BallTypeProp", "ChangeProp" })
+                Assert.Contains("button Canvas/UI_Game/BG/Props/" + prop, s.Screen);
+            s.Do("click Canvas/UI_Game/BG/HelpBtn");
+            foreach (string level in new[] { "PrimaryText", "IntermediateText", "SeniorText" })
+                Assert.NotEqual(UnityEngine.Color.red, Player.GamePlayer.Find("Canvas/UI_Help/BG/" + level).GetComponent<UnityEngine.UI.Text>().color);
+            s.Do("click Canvas/UI_Help/BG/GoBack", "click Canvas/UI_Game/BG/PauseBtn");
+            Assert.Contains("button Canvas/UI_Pause/BG/SaveBtn (退出)", s.Screen);
+            s.Do("click Canvas/UI_Pause/BG/SaveBtn");
+            Assert.Contains("[UI_Lobby]", s.Screen);
+            Assert.DoesNotContain("SaveMap", Prefs(s));
+        }
     }
 }
