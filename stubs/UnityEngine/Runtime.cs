@@ -55,7 +55,7 @@ namespace UnityEngine
         public static int height { get { return 1920; } }
     }
 
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
 
     public static class Input
     {
