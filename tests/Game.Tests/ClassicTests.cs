@@ -9,15 +9,6 @@ namespace Game.Tests
     {
         const string Lobby = "Canvas/UI_Lobby/BG/";
 
-        /// <summary>No line anywhere: neighbours in every direction differ. Free cells are given.</summary>
-        static string[] FullBoard(params (int x, int y)[] free)
-        {
-            var rows = new string[9];
-            for (int y = 0; y < 9; y++)
-                rows[y] = string.Concat(Enumerable.Range(0, 9).Select(x => free.Contains((x, y)) ? "." : ((x + 2 * y) % 7).ToString()));
-            return rows;
-        }
-
         [Fact]
         public void LobbyShowsGoldAndItsKeysWipeAndQuit()
         {
@@ -93,7 +84,7 @@ namespace Game.Tests
         [Fact]
         public void AFullBoardEndsTheGameAndTheResultScreenRestartsOrLeaves()
         {
-            using var s = Session.Continue(FullBoard((7, 8), (8, 8)), "123", 1, score: 40);
+            using var s = Session.Continue(Session.FullBoard((7, 8), (8, 8)), "123", 1, score: 40);
             s.Do("cell 6 8", "cell 7 8");
             Assert.Contains("[UI_GameOver]", s.Screen);
             Assert.Contains("BG/Score: 40", s.Screen);
@@ -104,12 +95,12 @@ namespace Game.Tests
             Assert.Equal(3, s.Balls());
             Assert.Contains("BG/Score: 0", s.Screen);
 
-            using var back = Session.Continue(FullBoard((7, 8), (8, 8)), "123", 1);
+            using var back = Session.Continue(Session.FullBoard((7, 8), (8, 8)), "123", 1);
             back.Do("cell 6 8", "cell 7 8", "click Canvas/UI_GameOver/BG/GoBackBtn");
             Assert.Contains("[UI_Lobby]", back.Screen);
             Assert.DoesNotContain("[UI_Game]", back.Screen);
 
-            using var quit = Session.Continue(FullBoard((7, 8), (8, 8)), "123", 1);
+            using var quit = Session.Continue(Session.FullBoard((7, 8), (8, 8)), "123", 1);
             quit.Do("cell 6 8", "cell 7 8", "key Escape");
             Assert.True(quit.Player.HasQuit);
         }

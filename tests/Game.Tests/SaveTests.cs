@@ -68,8 +68,7 @@ namespace Game.Tests
         [Fact]
         public void AGameEndingOnTheResultScreenClearsTheSave()
         {
-            var rows = Enumerable.Range(0, 9).Select(y => string.Concat(Enumerable.Range(0, 9).Select(x => (x >= 7 && y == 8) ? "." : ((x + 2 * y) % 7).ToString()))).ToArray();
-            using var s = Session.Continue(rows, "123", 1);
+            using var s = Session.Continue(Session.FullBoard((7, 8), (8, 8)), "123", 1);
             s.Do("cell 6 8", "cell 7 8");
             Assert.Contains("[UI_GameOver]", s.Screen);
             Assert.Contains("\"SaveMap\":\"\"", Prefs(s));

@@ -20,15 +20,6 @@ namespace Game.Tests
 
         static readonly string[] Few = { "0........", ".........", ".........", ".........", ".........", ".........", ".........", ".........", "1........" };
 
-        /// <summary>No line anywhere, two cells free: moving (6,8) to (7,8) fills the board and ends the game.</summary>
-        static string[] FullBoard()
-        {
-            var rows = new string[9];
-            for (int y = 0; y < 9; y++)
-                rows[y] = string.Concat(Enumerable.Range(0, 9).Select(x => y == 8 && x >= 7 ? "." : ((x + 2 * y) % 7).ToString()));
-            return rows;
-        }
-
         /// <summary>
         /// Continues a saved classic game at score 40 on the data folder (keeping what an earlier run saved there,
         /// with prefs and a remote parameters file added first), waits, and makes the last move: game over.
@@ -41,7 +32,7 @@ namespace Game.Tests
             if (File.Exists(file))
                 foreach (var p in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file)))
                     all[p.Key] = p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetInt32() : p.Value.GetString();
-            all["SaveMap"] = string.Join(",", string.Concat(FullBoard()).Select(ch => ch == '.' ? "-1" : ch.ToString()));
+            all["SaveMap"] = string.Join(",", string.Concat(Session.FullBoard((7, 8), (8, 8))).Select(ch => ch == '.' ? "-1" : ch.ToString()));
             all["SaveBall"] = "1,2,3";
             all["SaveScore"] = 40;
             all["SaveLevel"] = 1;

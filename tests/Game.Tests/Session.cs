@@ -65,6 +65,15 @@ namespace Game.Tests
             return s;
         }
 
+        /// <summary>No line anywhere: neighbours in every direction differ. Free cells are given.</summary>
+        public static string[] FullBoard(params (int x, int y)[] free)
+        {
+            var rows = new string[9];
+            for (int y = 0; y < 9; y++)
+                rows[y] = string.Concat(Enumerable.Range(0, 9).Select(x => free.Contains((x, y)) ? "." : ((x + 2 * y) % 7).ToString()));
+            return rows;
+        }
+
         /// <summary>The board as the screen shows it: 9 rows of 9 cells, '.' empty.</summary>
         public string[] Board()
         {
