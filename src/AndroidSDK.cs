@@ -9,7 +9,7 @@ using UnityEngine;
 public class AndroidSDK : MonoBehaviour
 {
     /// <summary>
-    /// Selects which component TDOA returns from the gap between two times.
+    /// Selects the unit in which TDOA returns the whole gap between two times.
     /// </summary>
     public enum _time
     {

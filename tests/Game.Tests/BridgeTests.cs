@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 7: the AndroidSDK bridge, played from the native side and its callers.</summary>
+    /// <summary>The AndroidSDK bridge, played from the native side and its callers.</summary>
     public class BridgeTests
     {
         static GameObject Sdk { get { return GameObject.Find("AndroidSDK"); } }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 4: level mode: choose a level, reach its target score, unlock the next.</summary>
+    /// <summary>Level mode: choose a level, reach its target score, unlock the next.</summary>
     public class CheckpointTests
     {
         const string List = "Canvas/UI_GameCheckpoint/BG/";

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 2: the game starts at the lobby and classic mode plays from start to game over.</summary>
+    /// <summary>The game starts at the lobby and classic mode plays from start to game over.</summary>
     public class ClassicTests
     {
         const string Lobby = "Canvas/UI_Lobby/BG/";
@@ -54,10 +54,11 @@ namespace Game.Tests
         public void FiveInALineClearsAndScores()
         {
             var board = new[] { "0000.....", "....0....", ".........", ".........", ".........", ".........", ".........", ".........", "1........" };
-            using var s = Session.Continue(board, "234", 1);
+            using var s = Session.Continue(board, "234", 1, score: 30);
+            Assert.Contains("BG/Score: 30", s.Screen);
             s.Do("cell 4 1", "cell 4 0");
             Assert.Equal(new[] { ".........", "........." }, s.Board().Take(2));
-            Assert.Contains("BG/Score: 10", s.Screen);
+            Assert.Contains("BG/Score: 40", s.Screen);
             Assert.Contains("BG/Gold/Text: 11", s.Screen);
             Assert.Equal(1, s.Balls());
             Assert.Contains("next: 2 3 4", s.Screen);
@@ -67,6 +68,19 @@ namespace Game.Tests
             using var s6 = Session.Continue(six, "234", 1);
             s6.Do("cell 3 1", "cell 3 0");
             Assert.Contains("BG/Score: 24", s6.Screen);
+        }
+
+        [Fact]
+        public void ANewGameDealsOnlyItsOwnLevelsColours()
+        {
+            using var s = new Session(seed: 5);
+            s.Do("click " + Lobby + "ClassicBtn", "click Canvas/UI_GameDifficulty/BG/SeniorBtn",
+                "click Canvas/UI_Game/BG/PauseBtn", "click Canvas/UI_Pause/BG/SaveBtn",
+                "click " + Lobby + "ClassicBtn", "click Canvas/UI_GameDifficulty/BG/PrimaryBtn",
+                "click Canvas/UI_LoadTips/BG/Root/NewGame");
+            Assert.Contains("BG/ModelText: 经典模式  初级", s.Screen);
+            Assert.All(string.Concat(s.Board()).Where(ch => ch != '.'), ch => Assert.InRange(ch, '0', '4'));
+            Assert.Matches(@"next: [0-4] [0-4] [0-4]", s.Screen);
         }
 
         [Fact]
@@ -89,6 +103,7 @@ namespace Game.Tests
             Assert.Contains("[UI_GameOver]", s.Screen);
             Assert.Contains("BG/Score: 40", s.Screen);
             Assert.Contains("BG/HighScore: 40", s.Screen);
+            Assert.Contains("\"SaveMap\":\"\"", File.ReadAllText(Path.Combine(s.Data, "PlayerPrefs.json")));
 
             s.Do("click Canvas/UI_GameOver/BG/RestartBtn");
             Assert.DoesNotContain("[UI_GameOver]", s.Screen);

@@ -4,7 +4,7 @@ using Player;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 5: the props remove one ball, remove a colour, swap two balls.</summary>
+    /// <summary>The props remove one ball, remove a colour, swap two balls.</summary>
     public class PropTests
     {
         const string Props = "Canvas/UI_Game/BG/Props/";

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 3: save a classic game and continue it later.</summary>
+    /// <summary>Save a classic game and continue it later.</summary>
     public class SaveTests
     {
         static string Prefs(Session s) { return File.ReadAllText(Path.Combine(s.Data, "PlayerPrefs.json")); }
@@ -52,25 +52,6 @@ namespace Game.Tests
                 "click Canvas/UI_LoadTips/BG/Root/NewGame");
             Assert.Contains("BG/ModelText: 经典模式  初级", s.Screen);
             Assert.Equal(3, s.Balls());
-            Assert.Contains("\"SaveMap\":\"\"", Prefs(s));
-        }
-
-        [Fact]
-        public void AContinuedGameScoresOnFromTheSavedScore()
-        {
-            var board = new[] { "0000.....", "....0....", ".........", ".........", ".........", ".........", ".........", ".........", "1........" };
-            using var s = Session.Continue(board, "234", 1, score: 30);
-            Assert.Contains("BG/Score: 30", s.Screen);
-            s.Do("cell 4 1", "cell 4 0");
-            Assert.Contains("BG/Score: 40", s.Screen);
-        }
-
-        [Fact]
-        public void AGameEndingOnTheResultScreenClearsTheSave()
-        {
-            using var s = Session.Continue(Session.FullBoard((7, 8), (8, 8)), "123", 1);
-            s.Do("cell 6 8", "cell 7 8");
-            Assert.Contains("[UI_GameOver]", s.Screen);
             Assert.Contains("\"SaveMap\":\"\"", Prefs(s));
         }
 

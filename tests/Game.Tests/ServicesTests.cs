@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 6: pause, help, shop, free gold, leaderboard, rating prompt and remote parameters.</summary>
+    /// <summary>Pause, help, shop, free gold, leaderboard, rating prompt and remote parameters.</summary>
     public class ServicesTests
     {
         const string Lobby = "Canvas/UI_Lobby/BG/";

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 7: screenshot sharing, the demo menus, the text gradient and the loading lights.</summary>
+    /// <summary>Screenshot sharing, the demo menus, the text gradient and the loading lights.</summary>
     public class ShareAndMenuTests
     {
         /// <summary>A PNG as written by the sharing code (8-bit RGBA, no row filters): width, height, pixel at x, y from the top.</summary>

@@ -15,7 +15,7 @@ namespace StateMachines.Game
 
         internal override void InitState()
         {
-
+            SetDifficulty();
             // Loads only when loading was requested and a save exists; an empty SaveMap falls back
             // to a new board.
             if (stateMachine.isLoad && GameSave.Instance.SaveMap.Count != 0)
@@ -34,7 +34,6 @@ namespace StateMachines.Game
                 BallManager.Instance.SetAddObstacle(GoNext);
                 BallManager.Instance.CreateBall(false);
             }
-            SetDifficulty();
         }
 
 
