@@ -26,7 +26,7 @@ namespace Game.Tests
 
         static JsonElement Pref(Session s, string key)
         {
-            return JsonDocument.Parse(File.ReadAllText(Path.Combine(s.Data, "PlayerPrefs.json"))).RootElement.GetProperty(key);
+            return JsonDocument.Parse(s.SavedPrefs()).RootElement.GetProperty(key);
         }
 
         static int Dialogs(Session s) { return s.Player.Log.Count(l => l.StartsWith("ZYTools.RateWithTip")); }

@@ -11,7 +11,6 @@ namespace Game.Tests
         const string List = "Canvas/UI_GameCheckpoint/BG/";
         const string Level1 = "click " + List + "Page/Page1/Checkpoint0/Unlock";
 
-        static string Prefs(Session s) { return File.ReadAllText(Path.Combine(s.Data, "PlayerPrefs.json")); }
 
         static readonly (int x, int y)[] Lines = { (1, 0), (0, 1), (1, 1), (1, -1) };
 
@@ -119,8 +118,8 @@ namespace Game.Tests
             Play(s, true);
             s.Do("click Canvas/UI_GameOver/BG/GoBackBtn", "click Canvas/UI_Lobby/BG/CheckpointBtn");
             Assert.Contains("BG/Page/Page1/Checkpoint2/Lock/Text: 3", s.Screen);
-            Assert.Contains("\"PassValue\":2", Prefs(s));
-            Assert.Contains("\"StarUnlockList\":\"1\"", Prefs(s));
+            Assert.Contains("\"PassValue\":2", s.SavedPrefs());
+            Assert.Contains("\"StarUnlockList\":\"1\"", s.SavedPrefs());
         }
 
         [Fact]
@@ -146,7 +145,7 @@ namespace Game.Tests
             s.Do("click Canvas/UI_GameOver/BG/GoBackBtn", "click Canvas/UI_Lobby/BG/CheckpointBtn");
             Assert.Contains("button " + List + "Page/Page2/Checkpoint14/Unlock (30)", s.Screen);
             Assert.DoesNotContain("Star", s.Screen);
-            Assert.Contains("\"PassValue\":30", Prefs(s));
+            Assert.Contains("\"PassValue\":30", s.SavedPrefs());
         }
 
         [Fact]

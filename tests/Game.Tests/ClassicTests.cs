@@ -103,7 +103,7 @@ namespace Game.Tests
             Assert.Contains("[UI_GameOver]", s.Screen);
             Assert.Contains("BG/Score: 40", s.Screen);
             Assert.Contains("BG/HighScore: 40", s.Screen);
-            Assert.Contains("\"SaveMap\":\"\"", File.ReadAllText(Path.Combine(s.Data, "PlayerPrefs.json")));
+            Assert.Contains("\"SaveMap\":\"\"", s.SavedPrefs());
 
             s.Do("click Canvas/UI_GameOver/BG/RestartBtn");
             Assert.DoesNotContain("[UI_GameOver]", s.Screen);

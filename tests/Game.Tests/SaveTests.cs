@@ -7,7 +7,6 @@ namespace Game.Tests
     /// <summary>Save a classic game and continue it later.</summary>
     public class SaveTests
     {
-        static string Prefs(Session s) { return File.ReadAllText(Path.Combine(s.Data, "PlayerPrefs.json")); }
 
         static string Next(string screen) { return screen.Split('\n').First(l => l.Contains("next:")).Trim(); }
 
@@ -52,7 +51,7 @@ namespace Game.Tests
                 "click Canvas/UI_LoadTips/BG/Root/NewGame");
             Assert.Contains("BG/ModelText: 经典模式  初级", s.Screen);
             Assert.Equal(3, s.Balls());
-            Assert.Contains("\"SaveMap\":\"\"", Prefs(s));
+            Assert.Contains("\"SaveMap\":\"\"", s.SavedPrefs());
         }
 
         [Fact]
@@ -69,7 +68,7 @@ namespace Game.Tests
             Assert.Contains("button Canvas/UI_Pause/BG/SaveBtn (退出)", s.Screen);
             s.Do("click Canvas/UI_Pause/BG/SaveBtn");
             Assert.Contains("[UI_Lobby]", s.Screen);
-            Assert.DoesNotContain("SaveMap", Prefs(s));
+            Assert.DoesNotContain("SaveMap", s.SavedPrefs());
         }
     }
 }

@@ -43,6 +43,9 @@ namespace Game.Tests
             File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), JsonSerializer.Serialize(prefs));
         }
 
+        /// <summary>The PlayerPrefs file as the run saved it.</summary>
+        public string SavedPrefs() { return File.ReadAllText(Path.Combine(Data, "PlayerPrefs.json")); }
+
         /// <summary>
         /// A saved classic game (rows of 9 digits or '.', top row first) that the run then continues:
         /// Classic, a level, 继续.
