@@ -18,7 +18,7 @@ namespace Game.Tests
         /// <summary>A session whose data folder holds these remote parameters (and prefs), as the ZY SDK and an earlier run left them.</summary>
         static Session WithParams(string json, Dictionary<string, object> prefs = null)
         {
-            string data = Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N"));
+            string data = Session.NewDataFolder();
             Session.WritePrefs(data, prefs ?? new Dictionary<string, object>());
             File.WriteAllText(Path.Combine(data, "zy_params.json"), json);
             return new Session(data: data);

@@ -126,7 +126,7 @@ namespace Game.Tests
         public void AFullBoardBeforeTheTargetLosesAndUnlocksNothing()
         {
             // The last level, on the second page: its 300 points stay out of reach while the board fills.
-            string data = Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N"));
+            string data = Session.NewDataFolder();
             Session.WritePrefs(data, new Dictionary<string, object> { ["PassValue"] = 30 });
             using var s = new Session(data: data);
             s.Do("click Canvas/UI_Lobby/BG/CheckpointBtn", "click " + List + "NextBtn", "click " + List + "Page/Page2/Checkpoint14/Unlock");

@@ -13,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void SavedGameContinuesInALaterRun()
         {
-            string data = Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N"));
+            string data = Session.NewDataFolder();
             string[] board;
             string next;
             using (var first = new Session(seed: 3, data: data) { Keep = true })

@@ -26,7 +26,7 @@ namespace Game.Tests
         /// </summary>
         static Session EndGame(Dictionary<string, object> prefs = null, string data = null, string parameters = null, float wait = 0, Action<Session> before = null)
         {
-            data ??= Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N"));
+            data ??= Session.NewDataFolder();
             var all = new Dictionary<string, object>();
             string file = Path.Combine(data, "PlayerPrefs.json");
             if (File.Exists(file))
@@ -245,7 +245,7 @@ namespace Game.Tests
         [Fact]
         public void RemoteParametersReplaceTheDefaultsTheyName()
         {
-            string data = Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N"));
+            string data = Session.NewDataFolder();
             Directory.CreateDirectory(data);
             File.WriteAllText(Path.Combine(data, ZYTools.ParamsFileName),
                 "{\"RateTitle\": \"T\", \"RateContent\": \"C\", \"RateOK_Btn\": \"O\", \"RateCancel_Btn\": \"N\", \"RateSuccess\": \"S\", \"RateCount\": \"2\", \"ShowRateByTime\": \"9\"}");

@@ -20,10 +20,13 @@ namespace Game.Tests
 
         public Session(string scene = "Game", int seed = 1, string data = null)
         {
-            Data = data ?? Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N"));
+            Data = data ?? NewDataFolder();
             Directory.CreateDirectory(Data);
             Player = new GamePlayer(scene, seed, Data, Output.Add);
         }
+
+        /// <summary>A fresh data folder under the temp folder, for one run or a run and its later one.</summary>
+        public static string NewDataFolder() { return Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N")); }
 
         /// <summary>Runs the commands; returns the screen after the last.</summary>
         public string Do(params string[] commands)
@@ -52,7 +55,7 @@ namespace Game.Tests
         /// </summary>
         public static Session Continue(string[] rows, string next, int level, int score = 0, Dictionary<string, object> more = null, int seed = 1)
         {
-            string data = Path.Combine(Path.GetTempPath(), "colorlines-test-" + Guid.NewGuid().ToString("N"));
+            string data = NewDataFolder();
             var map = string.Join(",", string.Concat(rows).Select(ch => ch == '.' ? "-1" : ch.ToString()));
             var prefs = new Dictionary<string, object>
             {
