@@ -181,6 +181,7 @@ public class AndroidSDK : MonoBehaviour
     {
         zyTools.kOnGetParamBack -= OnGetParamSuccess;
         zyTools.kOnRateBlock -= OnRateSuccess;
+        zyTools.kOnGetParamError -= OnGetParamError;
 
     }
 
@@ -637,7 +638,7 @@ public class AndroidSDK : MonoBehaviour
         }
         catch (Exception e)
         {
-
+            UnityEngine.Debug.LogError(e);
         }
 
     }
@@ -647,11 +648,10 @@ public class AndroidSDK : MonoBehaviour
     /// </summary>
     public void RateSuccess()
     {
+        // Rated is recorded whether or not a callback is waiting.
+        IsRated = true;
         if (onRateSuccess != null)
         {
-            // Rated is recorded only while a callback is waiting. A rating with no caller waiting
-            // is never stored.
-            IsRated = true;
             onRateSuccess(true);
             onRateSuccess = null;
         }

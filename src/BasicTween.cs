@@ -65,11 +65,12 @@ public class BasicTween : MonoBehaviour
                     if (OnFinshed != null)
                     {
                         isStart = false;
-                        OnFinshed();
+                        Action finished = OnFinshed;
+                        // Cleared before the call, so a handler may start a new tween and set a
+                        // new OnFinshed.
                         Clear();
-                        // Cleared after the call, so a handler that sets a new OnFinshed in it
-                        // loses it.
                         OnFinshed = null;
+                        finished();
                     }
         }
     }

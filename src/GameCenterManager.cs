@@ -116,7 +116,7 @@ public class GameCenterManager
         {
             rank = obj.localUserScore.rank;
             LocalScore = obj.localUserScore.value;
-            maxScore = obj.scores[0].value;
+            maxScore = obj.scores.Length > 0 ? obj.scores[0].value : 0;
         }
     }
 

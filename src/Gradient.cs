@@ -62,7 +62,7 @@ public class Gradient : BaseMeshEffect
         {
             UIVertex dVertex = vertexList[i];
             //按高度比例插值颜色
-            Color32 dColor = CenterColor(bottomColor, topColor, (dVertex.position.y - bottom) / hight);
+            Color32 dColor = CenterColor(bottomColor, topColor, hight == 0 ? 0 : (dVertex.position.y - bottom) / hight);
             //设置颜色
             dVertex.color = dColor;
             vh.SetUIVertex(dVertex, i);

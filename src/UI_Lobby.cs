@@ -119,11 +119,13 @@ class UI_Lobby : AUIBase
 
     void Update()
     {
-        // The space key wipes all PlayerPrefs, including coins and saves.
+#if UNITY_EDITOR
+        // In the editor only, the space key wipes all PlayerPrefs, including coins and saves.
         if (Input.GetKeyDown(KeyCode.Space))
         {
             PlayerPrefs.DeleteAll();
         }
+#endif
     }
 
 

@@ -52,12 +52,12 @@ namespace Share
 
         public void ShareCallBack(string result)
         {
-            // Any result other than "Success" counts as a failure, including success when no OK
-            // callback is set.
-            if (result == "Success" && OKShareCallBack != null)
+            // Any result other than "Success" counts as a failure.
+            if (result == "Success")
             {
                 Debug.Log("分享成功");
-                OKShareCallBack();
+                if (OKShareCallBack != null)
+                    OKShareCallBack();
             }
             else if (FailShareCallBack != null)
             {
@@ -133,68 +133,73 @@ namespace Share
 
             string sspath = Path.Combine(Application.temporaryCachePath, @ssname);
 
-            // A single file is reused, so each capture replaces the last one.
-            if (File.Exists(sspath))
+            try
             {
-                File.Delete(sspath);
-                Debug.Log(ssname + " deleted first!");
-            }
-
-            Texture2D texture2 = default1;
-            yield return new WaitForEndOfFrame();
-            Debug.Log("开始截屏");
-
-            Texture2D texture1 = GetTexture(useScreenShot);
-
-            Debug.Log("截屏结束");
-
-
-            int wid = Screen.width;
-            // The stamp is scaled to the screen width, keeping its aspect ratio. A 500 × 200 stamp
-            // on a 1080-wide screen covers 432 rows.
-            int hgt = (int)(default1.height * (Screen.width * 1f / default1.width));
-            for (int i = 0; i < wid; i++)
-            {
-                for (int j = 0; j < hgt; j++)
+                // A single file is reused, so each capture replaces the last one.
+                if (File.Exists(sspath))
                 {
-                    Color color = texture2.GetPixel(Mathf.RoundToInt(i * 1f / wid * texture2.width), Mathf.RoundToInt(j * 1f / hgt * texture2.height));
-                    // Only fully opaque stamp pixels are copied, so any transparency leaves the
-                    // screenshot showing.
-                    if (color.a >= 1)
+                    File.Delete(sspath);
+                    Debug.Log(ssname + " deleted first!");
+                }
+
+                Texture2D texture2 = default1;
+                yield return new WaitForEndOfFrame();
+                Debug.Log("开始截屏");
+
+                Texture2D texture1 = GetTexture(useScreenShot);
+
+                Debug.Log("截屏结束");
+
+
+                int wid = Screen.width;
+                // The stamp is scaled to the screen width, keeping its aspect ratio. A 500 × 200 stamp
+                // on a 1080-wide screen covers 432 rows.
+                int hgt = (int)(default1.height * (Screen.width * 1f / default1.width));
+                for (int i = 0; i < wid; i++)
+                {
+                    for (int j = 0; j < hgt; j++)
                     {
-                        texture1.SetPixel(i, j, color);
+                        Color color = texture2.GetPixel(Mathf.RoundToInt(i * 1f / wid * texture2.width), Mathf.RoundToInt(j * 1f / hgt * texture2.height));
+                        // Only fully opaque stamp pixels are copied, so any transparency leaves the
+                        // screenshot showing.
+                        if (color.a >= 1)
+                        {
+                            texture1.SetPixel(i, j, color);
+                        }
                     }
                 }
+
+                yield return 0;
+                // Apply uploads the SetPixel changes. The PNG is encoded only after that, so it
+                // includes the stamp.
+                texture1.Apply();
+                yield return 0;
+                byte[] bytes = texture1.EncodeToPNG();
+
+                File.WriteAllBytes(sspath, bytes);
+                imageUrl = sspath;
+                Debug.Log("Screenshot saved: " + sspath.ToString());
+
+                if (ShotScreenOkCallBack != null)
+                {
+                    ShotScreenOkCallBack();
+                }
+                yield return 0;
             }
-
-            yield return 0;
-            // Apply uploads the SetPixel changes. The PNG is encoded only after that, so it
-            // includes the stamp.
-            texture1.Apply();
-            yield return 0;
-            byte[] bytes = texture1.EncodeToPNG();
-
-            File.WriteAllBytes(sspath, bytes);
-            imageUrl = sspath;
-            Debug.Log("Screenshot saved: " + sspath.ToString());
-
-            if (ShotScreenOkCallBack != null)
+            finally
             {
-                ShotScreenOkCallBack();
+                // Cleared also when the capture fails, so a failed capture does not keep
+                // StartShotScreen refusing from then on.
+                isShootingScreen = false;
             }
-            yield return 0;
-
-
-            // Cleared only at the end, so an exception earlier in the coroutine keeps
-            // StartShotScreen refusing from then on.
-            isShootingScreen = false;
         }
         public void OnIosShareImage()
         {
             // A capture is requested only when no earlier image path is known.
             if (String.IsNullOrEmpty(imageUrl))
             {
-                ScreenCapture.CaptureScreenshot(Application.persistentDataPath + "/Screenshot.png");
+                // On a phone the capture takes the file name as relative to persistentDataPath.
+                ScreenCapture.CaptureScreenshot("Screenshot.png");
                 imageUrl = Application.persistentDataPath + "/Screenshot.png";
                 Debug.Log("*****截屏");
             }

@@ -110,8 +110,10 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
+        /// <summary>As on a phone (the platform here is Android): the file name is appended to persistentDataPath.</summary>
         public static void CaptureScreenshot(string filename)
         {
+            filename = Application.persistentDataPath + "/" + filename;
             var screen = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
             screen.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             File.WriteAllBytes(filename, screen.EncodeToPNG());

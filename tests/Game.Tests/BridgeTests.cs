@@ -123,7 +123,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RatingHandsTrueAndIsNeverAskedAgain()
+        public void RatingIsKeptHandsTrueToAWaitingCallerAndIsNeverAskedAgain()
         {
             var prefs = new Dictionary<string, object> { ["FirstStartTime"] = DateTime.Now.AddDays(-1).ToString() };
             using var s = WithParams("{}", prefs);
@@ -135,6 +135,13 @@ namespace Game.Tests
             Assert.Equal("True", Pref(s, "IsRated").GetString());
             AndroidSDK.Instance.Rate(got.Add, false);
             Assert.Equal(1, Dialogs(s));
+
+            // Rated from a prompt that no caller waits on: stored all the same.
+            using var unasked = WithParams("{}");
+            ZYTools.AnswerRated = true;
+            AndroidSDK.Instance.Rate(null, true);
+            Frame(unasked);
+            Assert.Equal("True", Pref(unasked, "IsRated").GetString());
         }
 
         [Fact]

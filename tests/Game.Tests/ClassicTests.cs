@@ -10,13 +10,12 @@ namespace Game.Tests
         const string Lobby = "Canvas/UI_Lobby/BG/";
 
         [Fact]
-        public void LobbyShowsGoldAndItsKeysWipeAndQuit()
+        public void LobbyShowsGoldKeepsThePrefsOnSpaceAndEscapeQuits()
         {
             using var s = new Session();
             Assert.Contains("BG/Gold/GoldValue/Text: 10", s.Screen);
-            Assert.True(File.Exists(Path.Combine(s.Data, "PlayerPrefs.json")));
             s.Do("key Space");
-            Assert.False(File.Exists(Path.Combine(s.Data, "PlayerPrefs.json")));
+            Assert.True(File.Exists(Path.Combine(s.Data, "PlayerPrefs.json")));
             s.Do("key Escape");
             Assert.True(s.Player.HasQuit);
             Assert.True(s.Logged("currentActivity.AppQuit()"));

@@ -75,6 +75,16 @@ namespace Game.Tests
             Assert.Equal(Blue, png[1079, 1920 - 432]);
             Assert.Equal("0,0,0", png[1079, 1920 - 433]);
 
+            // A capture whose file can't be written ends, and the next one runs.
+            File.Delete(path);
+            Directory.CreateDirectory(path);
+            Assert.True(Share.FKSDK.Instance.StartShotScreen(null, null, null, false));
+            s.Player.Run(1);
+            Directory.Delete(path);
+            Assert.True(Share.FKSDK.Instance.StartShotScreen(() => ok++, () => fail++, null, false));
+            s.Player.Run(1);
+            Assert.True(File.Exists(path));
+
             Share.FKSDK.Instance.ShareCallBack("Success");
             Share.FKSDK.Instance.ShareCallBack("Cancel");
             Assert.Equal((1, 1), (ok, fail));
