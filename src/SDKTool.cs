@@ -73,16 +73,16 @@ public class SDKTool : MonoBehaviour
         }
     }
     [SerializeField]
-    ZYRateGate pelmeVel;
-    public ZYRateGate PelmeVel
+    ZYRateGate rateGate;
+    public ZYRateGate RateGate
     {
         get
         {
-            if (pelmeVel == null)
+            if (rateGate == null)
             {
-                pelmeVel = GetComponent<ZYRateGate>();
+                rateGate = GetComponent<ZYRateGate>();
             }
-            return pelmeVel;
+            return rateGate;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the ZY SDK's rating gate, the component SDKTool.PelmeVel returns: rating can be
+// Stand-in for the ZY SDK's rating gate, the component SDKTool.RateGate returns: rating can be
 // asked for while the device is online.
 using UnityEngine;
 

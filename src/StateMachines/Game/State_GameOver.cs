@@ -102,7 +102,7 @@ namespace StateMachines.Game
         }
         void IsCanRate()
         {
-            if (!SDKTool.Evaluated && SDKTool.Instance.PelmeVel.IsCanRate())
+            if (!SDKTool.Evaluated && SDKTool.Instance.RateGate.IsCanRate())
             {
                 IsRateCount();
             }
