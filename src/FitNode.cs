@@ -30,7 +30,7 @@ public class FitNode : MonoBehaviour
     {
         // 50 units are taken from the height first, then the space is split into 9 cells. A 900 ×
         // 1000 root gives min(900, 950) / 9 = 100.
-        float l = Mathf.Min(mapRoot.rect.size.x, mapRoot.rect.size.y - 50) / 9;
+        float l = Mathf.Min(mapRoot.rect.size.x, mapRoot.rect.size.y - 50) / GameDefine.mapRowCount;
         // Balls are 80% of a map cell, 80 in the example above, so they sit inside it.
         ball_CellSize = Vector2.one * l * 0.8f;
         mapGrid.GetComponent<GridLayoutGroup>().cellSize = Vector2.one * l;

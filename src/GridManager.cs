@@ -66,7 +66,7 @@ class GridManager : MonoBehaviour
     /// <summary>
     /// 所有格子数组
     /// </summary>
-    private GameObject[,] GridArray = new GameObject[9, 9];
+    private GameObject[,] GridArray = new GameObject[GameDefine.mapColumnCount, GameDefine.mapRowCount];
     /// <summary>
     /// 正在使用的格子列表
     /// </summary>
@@ -345,9 +345,9 @@ class GridManager : MonoBehaviour
     /// </summary>
     public void CreatMap()
     {
-        for (int y = 0; y < 9; y++)
+        for (int y = 0; y < GameDefine.mapRowCount; y++)
         {
-            for (int x = 0; x < 9; x++)
+            for (int x = 0; x < GameDefine.mapColumnCount; x++)
             {
                 GameObject go = null;
                 if (DiscardGridList.Count > 0)
@@ -378,7 +378,7 @@ class GridManager : MonoBehaviour
         randomGrid = null;
         randomGridList.Clear();
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < GameDefine.obstacleCount; i++)
         {
             randomGridList.Add(RandomGrid());
         }
@@ -457,7 +457,7 @@ class GridManager : MonoBehaviour
     /// </summary>
     private void ErgodicJust_X(int start_x, int start_y, int ballType)
     {
-        for (int i = start_x + 1; i < 9; i++)
+        for (int i = start_x + 1; i < GameDefine.mapColumnCount; i++)
         {
             GameObject currentGo = GetGridArray(i, start_y);
             GameObject currentBall = BallByGrid[currentGo];
@@ -511,7 +511,7 @@ class GridManager : MonoBehaviour
     /// </summary>
     private void ErgodicJust_Y(int start_x, int start_y, int ballType)
     {
-        for (int i = start_y + 1; i < 9; i++)
+        for (int i = start_y + 1; i < GameDefine.mapRowCount; i++)
         {
             GameObject currentGo = GetGridArray(start_x, i);
             GameObject currentBall = BallByGrid[currentGo];
@@ -575,7 +575,7 @@ class GridManager : MonoBehaviour
 
         temp_X = start_x - 1;
         temp_Y = start_y + 1;
-        for (; temp_X >= 0 && temp_Y < 9; temp_X--, temp_Y++)
+        for (; temp_X >= 0 && temp_Y < GameDefine.mapRowCount; temp_X--, temp_Y++)
         {
             GameObject currentGo = GetGridArray(temp_X, temp_Y);
             GameObject currentBall = BallByGrid[currentGo];
@@ -607,7 +607,7 @@ class GridManager : MonoBehaviour
 
         temp_X = start_x + 1;
         temp_Y = start_y - 1;
-        for (; temp_X < 9 && temp_Y >= 0; temp_X++, temp_Y--)
+        for (; temp_X < GameDefine.mapColumnCount && temp_Y >= 0; temp_X++, temp_Y--)
         {
             GameObject currentGo = GetGridArray(temp_X, temp_Y);
             GameObject currentBall = BallByGrid[currentGo];
@@ -639,7 +639,7 @@ class GridManager : MonoBehaviour
 
         temp_X = start_x + 1;
         temp_Y = start_y + 1;
-        for (; temp_X < 9 && temp_Y < 9; temp_X++, temp_Y++)
+        for (; temp_X < GameDefine.mapColumnCount && temp_Y < GameDefine.mapRowCount; temp_X++, temp_Y++)
         {
             GameObject currentGo = GetGridArray(temp_X, temp_Y);
             GameObject currentBall = BallByGrid[currentGo];
@@ -763,7 +763,7 @@ class GridManager : MonoBehaviour
         }
         else
         {
-            if (NoOccupyGridList.Count < 3)
+            if (NoOccupyGridList.Count < GameDefine.gameOverGridCount)
             {
                 GoGameOver(false);
             }
@@ -779,9 +779,9 @@ class GridManager : MonoBehaviour
     public void Save(int level)
     {
         List<int> map = new List<int>();
-        for (int y = 0; y < 9; y++)
+        for (int y = 0; y < GameDefine.mapRowCount; y++)
         {
-            for (int x = 0; x < 9; x++)
+            for (int x = 0; x < GameDefine.mapColumnCount; x++)
             {
                 if (BallByGrid[GetGridArray(x, y)] != null)
                 {
@@ -953,10 +953,10 @@ class GridManager : MonoBehaviour
     /// <returns></returns>
     public Grid[,] GetMoveMap()
     {
-        Grid[,] tempArray = new Grid[9, 9];
-        for (int y = 0; y < 9; y++)
+        Grid[,] tempArray = new Grid[GameDefine.mapColumnCount, GameDefine.mapRowCount];
+        for (int y = 0; y < GameDefine.mapRowCount; y++)
         {
-            for (int x = 0; x < 9; x++)
+            for (int x = 0; x < GameDefine.mapColumnCount; x++)
             {
                 if (OccupyGridList.Contains(GridArray[x, y]))
                 {
@@ -981,7 +981,7 @@ class GridManager : MonoBehaviour
         //第一个  道具一
         if (!GameSave.Instance.IsBallProp)
         {
-            if (score >= 10)
+            if (score >= GameDefine.ballUnlockScore)
             {
                 GameSave.Instance.IsBallProp = true;
                 PropManager.Instance.PropIsUnlock();
@@ -993,7 +993,7 @@ class GridManager : MonoBehaviour
         //第二个  道具二
         else if (!GameSave.Instance.IsChangeProp)
         {
-            if (score >= 25)
+            if (score >= GameDefine.changeUnlockScore)
             {
                 GameSave.Instance.IsChangeProp = true;
                 PropManager.Instance.PropIsUnlock();
@@ -1005,7 +1005,7 @@ class GridManager : MonoBehaviour
         //第三个  道具三
         else if (!GameSave.Instance.IsBallTypeProp)
         {
-            if (score >= 50)
+            if (score >= GameDefine.ballTypeUnlockScore)
             {
                 GameSave.Instance.IsBallTypeProp = true;
                 PropManager.Instance.PropIsUnlock();

@@ -114,7 +114,7 @@ class PropManager : MonoBehaviour
             InitProp();
             RecoveryBall();
 
-            if (GameSave.Instance.IsBallPropFree || IsPropByGold(2))
+            if (GameSave.Instance.IsBallPropFree || IsPropByGold(GameDefine.removeBallGold))
             {
                 isBallProp = true;
                 ShowText("点击消除任意一个球(消耗2个金币)");
@@ -156,7 +156,7 @@ class PropManager : MonoBehaviour
             InitProp();
             RecoveryBall();
 
-            if (GameSave.Instance.IsBallTypePropFree || IsPropByGold(4))
+            if (GameSave.Instance.IsBallTypePropFree || IsPropByGold(GameDefine.removeBallTypeGold))
             {
                 isBallTypeProp = true;
                 ShowText("消除所有相同颜色的球(消耗4个金币)");
@@ -195,7 +195,7 @@ class PropManager : MonoBehaviour
             InitProp();
             RecoveryBall();
 
-            if (GameSave.Instance.IsChangePropFree || IsPropByGold(2))
+            if (GameSave.Instance.IsChangePropFree || IsPropByGold(GameDefine.changeBallGold))
             {
                 isChangeProp = true;
                 ShowText("交换两个球的位置(消耗2个金币)");

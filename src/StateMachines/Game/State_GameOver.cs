@@ -184,11 +184,11 @@ namespace StateMachines.Game
         /// Play time is counted in minutes. For example, 150 s since startup gives 2, so GameTime =
         /// LastGameTime + 2. It is recomputed from LastGameTime rather than added to GameTime, so
         /// repeated calls in one session do not double count. Updates stop once GameTime reaches
-        /// 2147400000, just under int.MaxValue (2147483647).
+        /// GameDefine.intMax, just under int.MaxValue.
         /// </summary>
         public static void SaveGameTime()
         {
-            if (GameSave.Instance.GameTime < 2147400000)
+            if (GameSave.Instance.GameTime < GameDefine.intMax)
             {
                 // The cast truncates, so 119 s counts as 1 minute.
                 int NowTime = (int)(Time.realtimeSinceStartup / 60);
