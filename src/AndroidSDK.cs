@@ -267,7 +267,7 @@ public class AndroidSDK : MonoBehaviour
         {
             // A missing key counts as false: the timer resumes only if it was saved as running
             // (1).
-            if_timing = PlayerPrefs.HasKey("if_timing") == true ? PlayerPrefs.GetInt("if_timing") == 1 ? true : false : false;
+            if_timing = PlayerPrefs.HasKey("if_timing") && PlayerPrefs.GetInt("if_timing") == 1;
             timing = GetTiming();
             // Starts a new session span, so the time spent in the background is not added to
             // RunTime.
@@ -669,10 +669,8 @@ public class AndroidSDK : MonoBehaviour
     {
         // Returns the absolute gap in whole units. For a gap of 1 h 25 min, minutes gives 85 and
         // hours gives 1.
-        DateTime k1 = starttime;
-        DateTime k2 = endtime;
-        TimeSpan ts1 = new TimeSpan(k1.Ticks);
-        TimeSpan ts2 = new TimeSpan(k2.Ticks);
+        TimeSpan ts1 = new TimeSpan(starttime.Ticks);
+        TimeSpan ts2 = new TimeSpan(endtime.Ticks);
         TimeSpan ts = ts1.Subtract(ts2).Duration();
         switch (time)
         {

@@ -885,12 +885,12 @@ class GridManager : MonoBehaviour
 
                     GameObject ball = BallByGrid[removeList[0]];
                     Ball b = ball.GetComponent<Ball>();
-                    b.SetAddScore(new GameEvent(AddScore));
+                    b.SetAddScore(AddScore);
                     b.StartMove(grid);
                     if (removeList.Count == 1)
                     {
                         b.isLastBall = true;
-                        b.SetRemoveGoNext(new GameEvent(GoPassThrough));
+                        b.SetRemoveGoNext(GoPassThrough);
                     }
                     removeList.RemoveAt(0);
                 }

@@ -131,7 +131,7 @@ namespace Share
         {
             string ssname = "lastss.png";
 
-            string sspath = Path.Combine(Application.temporaryCachePath, @ssname);
+            string sspath = Path.Combine(Application.temporaryCachePath, ssname);
 
             try
             {
@@ -142,7 +142,6 @@ namespace Share
                     Debug.Log(ssname + " deleted first!");
                 }
 
-                Texture2D texture2 = default1;
                 yield return new WaitForEndOfFrame();
                 Debug.Log("开始截屏");
 
@@ -159,7 +158,7 @@ namespace Share
                 {
                     for (int j = 0; j < hgt; j++)
                     {
-                        Color color = texture2.GetPixel(Mathf.RoundToInt(i * 1f / wid * texture2.width), Mathf.RoundToInt(j * 1f / hgt * texture2.height));
+                        Color color = default1.GetPixel(Mathf.RoundToInt(i * 1f / wid * default1.width), Mathf.RoundToInt(j * 1f / hgt * default1.height));
                         // Only fully opaque stamp pixels are copied, so any transparency leaves the
                         // screenshot showing.
                         if (color.a >= 1)
@@ -178,7 +177,7 @@ namespace Share
 
                 File.WriteAllBytes(sspath, bytes);
                 imageUrl = sspath;
-                Debug.Log("Screenshot saved: " + sspath.ToString());
+                Debug.Log("Screenshot saved: " + sspath);
 
                 if (ShotScreenOkCallBack != null)
                 {

@@ -19,8 +19,8 @@ namespace StateMachines.Application
         protected override void InitState()
         {
             UI_GameCheckpoint ui = (UI_GameCheckpoint)UIManager.Instance.GetUI("UI_GameCheckpoint");
-            ui.SetEvent(new CheckpointInfo<int>(GoNext));
-            ui.onGoBack = new GameEvent(GoBack);
+            ui.SetEvent(GoNext);
+            ui.onGoBack = GoBack;
         }
 
         private void GoNext(int id, int score, int level)

@@ -23,7 +23,7 @@ namespace StateMachines.Game
         {
 
             ui = UIManager.Instance.GetUI("UI_Game") as UI_Game;
-            (ui as MonoBehaviour).GetComponent<UI_Game>().SetEvent(ReStart, stateMachine.GameOver);
+            ui.SetEvent(ReStart, stateMachine.GameOver);
             ui.SetPauseNode(true);
 
             PropManager.Instance.SetPauseNode(true);
