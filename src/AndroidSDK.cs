@@ -305,8 +305,8 @@ public class AndroidSDK : MonoBehaviour
             }
             // Every native call goes through the current Unity activity. Off Android this throws
             // and is only logged.
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("Pay", money, verification, productid, paytype);
         }
         catch (Exception e)
@@ -330,8 +330,8 @@ public class AndroidSDK : MonoBehaviour
             {
                 PayEvent = PayCallBack;
             }
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("Pay", money, verification, productid);
         }
         catch (Exception e)
@@ -354,8 +354,8 @@ public class AndroidSDK : MonoBehaviour
             {
                 PayEvent = PayCallBack;
             }
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("Pay", money, verification);
         }
         catch (Exception e)
@@ -371,8 +371,8 @@ public class AndroidSDK : MonoBehaviour
     {
         try
         {
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("Login");
         }
         catch (Exception e)
@@ -388,8 +388,8 @@ public class AndroidSDK : MonoBehaviour
     {
         try
         {
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("AppQuit");
         }
         catch (Exception e)
@@ -488,8 +488,8 @@ public class AndroidSDK : MonoBehaviour
             // call does nothing.
             if (VIDEO.Equals("1") && !videoLoadAd)
             {
-                AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+                AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
                 jo.Call("InitVideoAd");
             }
         }
@@ -507,8 +507,8 @@ public class AndroidSDK : MonoBehaviour
     {
         try
         {
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("ShowToast", text);
         }
         catch (Exception e)
@@ -938,8 +938,8 @@ public class AndroidSDK : MonoBehaviour
     {
         try
         {
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             // A null dictionary gives a null map, which is passed to the native side as is.
             AndroidJavaObject dicMap = DicToMap(dic);
             jo.Call("GA_Event", name, dicMap, du);
@@ -954,8 +954,8 @@ public class AndroidSDK : MonoBehaviour
     {
         try
         {
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             AndroidJavaObject dicMap = DicToMap(dic);
             jo.Call("GA_Event", name, dicMap);
         }
@@ -969,8 +969,8 @@ public class AndroidSDK : MonoBehaviour
     {
         try
         {
-            AndroidJavaClass jsonObj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jsonObj.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("GA_Event", name);
         }
         catch (Exception)

@@ -201,17 +201,17 @@ internal class GameSave
     {
         get
         {
-            List<int> ToUnlockedStarHander = new List<int>();
-            string ToUnlockedStarHanderStr = PlayerPrefs.GetString("StarUnlockList", string.Empty);
-            if (ToUnlockedStarHanderStr != string.Empty)
+            List<int> tmpStarUnlockList = new List<int>();
+            string tmpStarUnlockListStr = PlayerPrefs.GetString("StarUnlockList", string.Empty);
+            if (tmpStarUnlockListStr != string.Empty)
             {
-                string[] ToUnlockedStarHanders = ToUnlockedStarHanderStr.Split(',');
-                for (int i = 0; i < ToUnlockedStarHanders.Length; i++)
+                string[] tmpStarUnlockLists = tmpStarUnlockListStr.Split(',');
+                for (int i = 0; i < tmpStarUnlockLists.Length; i++)
                 {
-                    ToUnlockedStarHander.Add(int.Parse(ToUnlockedStarHanders[i]));
+                    tmpStarUnlockList.Add(int.Parse(tmpStarUnlockLists[i]));
                 }
             }
-            return ToUnlockedStarHander;
+            return tmpStarUnlockList;
         }
         set
         {
